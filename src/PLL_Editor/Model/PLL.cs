@@ -1,0 +1,23 @@
+namespace PLL_Editor.Model
+{
+    /// <summary>
+    /// Pairs one clock frequency with its divider values and data type.
+    /// </summary>
+    public class PLL
+    {
+        public PLLValues pLLValues { get; set; }
+        public double Frequency { get; set; }
+
+        public DATATYPE DataType { get; set; }
+
+        /// <summary>
+        /// Arguments are stored as given, with no checks, so pllValues may be null.
+        /// </summary>
+        public PLL(double frequency,PLLValues pllValues,DATATYPE dataType)
+        { 
+            this.pLLValues = pllValues;
+            this.Frequency = frequency;
+            this.DataType = dataType;
+        }
+    }
+}
