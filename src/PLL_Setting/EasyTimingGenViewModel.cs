@@ -141,7 +141,7 @@ namespace PLL_Setting
 			foreach (var item in vclkms)
 			{
 				Mipi_rate_list.Add(new combo_Format_rate(index, item.Bitrate.ToString("F3") + " Mbps", item));
-				if (mipi_rate_ini == item.Bitrate)
+				if (mipi_rate_ini == (float)item.Bitrate)
 					SelectedMipi_rate = Mipi_rate_list[index];
 				index++;
 			}

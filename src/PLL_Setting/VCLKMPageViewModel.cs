@@ -52,7 +52,7 @@ namespace PLL_Setting
                     MainWindow.iniFileHandler.AddItem(item);
                     // A difference means the item kept an approximation. The message shows the
                     // input text as typed, then the stored value.
-                    if (float.Parse(args.ToString()) != item.Frequency)
+                    if (float.Parse(args.ToString()) != (float)item.Frequency)
                     {
                         string errorMessageTitle;
                         string errorMessageBody;

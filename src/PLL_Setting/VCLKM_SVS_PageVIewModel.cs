@@ -51,7 +51,7 @@ namespace PLL_Setting
                     MainWindow.iniFileHandler.AddItem(item);
                     // Multiplies back by 8 to compare with the input. Any difference means an
                     // approximation was kept, shown as input→stored×8.
-                    if (float.Parse(args.ToString()) != item.Frequency*8)
+                    if (float.Parse(args.ToString()) != (float)(item.Frequency*8))
                     {
                         string errorMessageTitle;
                         string errorMessageBody;

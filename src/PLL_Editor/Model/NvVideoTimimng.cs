@@ -168,7 +168,7 @@ namespace PLL_Editor.Model
             else
             {
                 TGT_BPP_PACK_FACTOR = 4.0 / mipi_rane;
-                TGT_PIXEL_PER_CYCLE = (4 / mipi_rane) - 1;
+                TGT_PIXEL_PER_CYCLE = TGT_BPP_PACK_FACTOR - 1;
             }
             double TGT_MIPI_HOR_SYNC_WIDTH, TGT_MIPI_H_BACK_PORCH, TGT_MIPI_H_FRONT_PORCH;
 

@@ -1,0 +1,12 @@
+namespace PLL_Editor.Model
+{
+    /// <summary>
+    /// The PLL a divider set is searched for.
+    /// </summary>
+    public enum DATATYPE
+    {
+        VCLK,
+        VCLKM,
+        TXCLK
+    }
+}
