@@ -103,12 +103,15 @@ namespace PLL_Setting
 		[ObservableProperty]
 		public Status sortStatus;
 
+		private readonly object calculationLock = new();
+
 		/// <summary>
-		/// Setting the Input* properties below fires their change hooks, so each one may start a
-		/// background timing calculation while Status still holds its default value.
+		/// Setting the Input* properties below fires their change hooks. Status stays CALCURATING
+		/// until every input is set, so those hooks start no calculation; the last line starts one.
 		/// </summary>
 		public EasyTimingGenViewModel()
 		{
+			Status = Status.CALCURATING;
 			// VideoViewValues must exist before any layout update or change hook reads it.
 			// Argument order is width, height, VBP, VFP, HBP, HFP, VSync, HSync.
 			VideoViewValues = new VideoView(640, 480, 50, 50, 50, 50, 300, 300);
@@ -191,38 +194,43 @@ namespace PLL_Setting
 
 		/// <summary>
 		/// Runs on a pool thread, so the properties set here raise change notifications off the UI
-		/// thread. If a calculation is already marked running, it waits 300 ms once and then
-		/// proceeds anyway.
+		/// thread. A calculation already running is waited for, and Status returns to STANDBY even
+		/// when the calculation throws.
 		/// </summary>
 		private async Task VideoViewUpdateTask()
 		{
 			await Task.Run(() =>
 			{
-				if (Status == Status.CALCURATING)
+				lock (calculationLock)
 				{
-					Thread.Sleep(300);
+					Status = Status.CALCURATING;
+					try
+					{
+						VideoViewLayoutUpdate();
+						// Id 0 lets NvVideoTiming pick the rate. Any other Id passes the chosen VCLKM
+						// bitrate.
+						if (SelectedMipi_rate.Id == 0)
+						{
+							NvVideoTiming = new NvVideoTiming(
+								VideoViewValues.ValidWidth, VideoViewValues.ValidHeight, TargetFPS,
+								SelectedPixelFormatValue.Id,
+								SelectedLaneCountValue,
+								VideoViewValues.VSync, VideoViewValues.HSync, VideoViewValues.VBackPorch, VideoViewValues.VFrontPorch,
+								VideoViewValues.HBackPorch, VideoViewValues.HFrontPorch);
+						}
+						else
+						{
+							NvVideoTiming = new NvVideoTiming(SelectedMipi_rate.VCLKM.Bitrate, VideoViewValues.ValidWidth, VideoViewValues.ValidHeight, TargetFPS,
+																						SelectedPixelFormatValue.Id,
+																						SelectedLaneCountValue, // 1, 2, 3, or 4 Lane
+																						VideoViewValues.VSync, VideoViewValues.HSync, VideoViewValues.VBackPorch, VideoViewValues.VFrontPorch, VideoViewValues.HBackPorch, VideoViewValues.HFrontPorch);
+						}
+					}
+					finally
+					{
+						Status = Status.STANDBY;
+					}
 				}
-				Status = Status.CALCURATING;
-				VideoViewLayoutUpdate();
-				// Id 0 lets NvVideoTiming pick the rate. Any other Id passes the chosen VCLKM
-				// bitrate.
-				if (SelectedMipi_rate.Id == 0)
-				{
-					NvVideoTiming = new NvVideoTiming(
-						VideoViewValues.ValidWidth, VideoViewValues.ValidHeight, TargetFPS,
-						SelectedPixelFormatValue.Id,
-						SelectedLaneCountValue,
-						VideoViewValues.VSync, VideoViewValues.HSync, VideoViewValues.VBackPorch, VideoViewValues.VFrontPorch,
-						VideoViewValues.HBackPorch, VideoViewValues.HFrontPorch);
-				}
-				else
-				{
-					NvVideoTiming = new NvVideoTiming(SelectedMipi_rate.VCLKM.Bitrate, VideoViewValues.ValidWidth, VideoViewValues.ValidHeight, TargetFPS,
-																				SelectedPixelFormatValue.Id,
-																				SelectedLaneCountValue, // 1, 2, 3, or 4 Lane
-																				VideoViewValues.VSync, VideoViewValues.HSync, VideoViewValues.VBackPorch, VideoViewValues.VFrontPorch, VideoViewValues.HBackPorch, VideoViewValues.HFrontPorch);
-				}
-				Status = Status.STANDBY;
 			}
 			);
 		}

@@ -25,21 +25,20 @@ namespace PLL_Setting
                 return new ValidationResult(false, "値がNullです");
             }
 
-            float num;
+            decimal num;
             // Parsing uses the current thread culture, not the cultureInfo argument.
-            if (!float.TryParse(value.ToString(), out num))
+            if (!decimal.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, null, out num))
             {
                 return new ValidationResult(false, "値の形式が不正です");
             }
 
-            if (num < this.MinValue.Value || this.MaxValue.Value < num)
+            if ((float)num < this.MinValue.Value || this.MaxValue.Value < (float)num)
             {
                 return new ValidationResult(false, "値が範囲外です");
             }
 
-            // Float rounding can make some 3-decimal inputs fail this check, and values large
-            // enough to overflow the int cast are rejected.
-            if ((int)(num * 1000.0F) != (num * 1000.0F))
+            // Decimal keeps the typed digits exactly, so only a fourth decimal place fails here.
+            if ((long)(num * 1000.0M) != (num * 1000.0M))
             {
                 return new ValidationResult(false, "値は小数点3桁以内にしてください");
             }

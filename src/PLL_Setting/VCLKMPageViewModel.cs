@@ -99,7 +99,7 @@ namespace PLL_Setting
         /// </summary>
         private bool IsCorrectNumeric(string item)
         {
-            if (float.TryParse(item, out float result) == true)
+            if (decimal.TryParse(item, NumberStyles.Float | NumberStyles.AllowThousands, null, out decimal result) == true)
             {
                 if (result >= 1 && result <= 1200 && (int)(result * 1000) == (result * 1000))
                 {

@@ -145,7 +145,7 @@ namespace PLL_Editor.Model
             }
             else
             {
-                return (float)(((totalPixel * fps * 8) / mipi_rane)/1000) * 1000;
+                return (int)(((totalPixel * fps * 8) / mipi_rane)/1000) * 1000;
             }
         }
 
