@@ -7,7 +7,7 @@ using System.Globalization;
 
 namespace PLL_Setting
 {
-    public partial class VCLKM_SVS_PageVIewModel : ObservableObject
+    public partial class VCLKM_SVS_PageViewModel : ObservableObject
     {
         public ObservableCollection<VCLKMItem> VCLKM_SVSList { get; private set; } =
             new();
@@ -24,7 +24,7 @@ namespace PLL_Setting
         [ObservableProperty]
         public int minInputValue = 8;
 
-        public VCLKM_SVS_PageVIewModel()
+        public VCLKM_SVS_PageViewModel()
         {
             VCLKM_SVSList.Clear();
             List<VCLKMItem> list = MainWindow.iniFileHandler.GetVCLKMList();
