@@ -37,16 +37,16 @@ namespace PLL_Editor.Model
         /// frame needs. If no usable setting is found, CLOCK_FREQ and TMP_CALCULATED_FPS are left
         /// as NaN.
         /// </summary>
-        public NvVideoTiming(int active_width, int active_height, float input_fps, int pixel_format, int mipi_rane ,int vsync, int hsync, int vbp, int vfp, int hbp, int hfp)
+        public NvVideoTiming(int active_width, int active_height, float input_fps, int pixel_format, int lane_count ,int vsync, int hsync, int vbp, int vfp, int hbp, int hfp)
         {
             ACTIVE_WIDTH = active_width;
             ACTIVE_HEIGHT = active_height;
             PIXEL_FORMAT = pixel_format;
             TARGET_FPS = input_fps;
-            LANE_COUNT = mipi_rane;
+            LANE_COUNT = lane_count;
             // First pass with a rate of 0 only fills VSSP and VSPP, which the clock estimate below
             // needs. The frame-rate result of this pass is replaced later.
-            CalculateVideoTiming(active_width, active_height, 0, pixel_format, mipi_rane, vsync, hsync, vbp, vfp, hbp, hfp);
+            CalculateVideoTiming(active_width, active_height, 0, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
             // VSSP + VSPP is half the cycles per frame, so this gives MHz per frame rate. For
             // example, 1,000,000 cycles at 60 fps gives 60.0, and times 8 gives 480.
             double d = (double)(VSSP + VSPP) * input_fps / 1000000.0;
@@ -68,7 +68,7 @@ namespace PLL_Editor.Model
                     // Second pass with the clock the PLL can really reach. CLOCK_FREQ and
                     // TMP_CALCULATED_FPS then reflect hardware that can be built, not the
                     // requested fps.
-                    CalculateVideoTiming(active_width, active_height, PLLFreq, pixel_format, mipi_rane, vsync, hsync, vbp, vfp, hbp, hfp);
+                    CalculateVideoTiming(active_width, active_height, PLLFreq, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
                 }
                 else
                 {
@@ -87,14 +87,14 @@ namespace PLL_Editor.Model
         /// Like the constructor above, but the caller supplies the MIPI rate directly, so no PLL
         /// search is run and GenPLL stays null.
         /// </summary>
-        public NvVideoTiming(double MIPIRate, int active_width, int active_height, float input_fps, int pixel_format, int mipi_rane, int vsync, int hsync, int vbp, int vfp, int hbp, int hfp)
+        public NvVideoTiming(double MIPIRate, int active_width, int active_height, float input_fps, int pixel_format, int lane_count, int vsync, int hsync, int vbp, int vfp, int hbp, int hfp)
         {
             ACTIVE_WIDTH = active_width;
             ACTIVE_HEIGHT = active_height;
             PIXEL_FORMAT = pixel_format;
-            LANE_COUNT = mipi_rane;
+            LANE_COUNT = lane_count;
             TARGET_FPS = input_fps;
-            CalculateVideoTiming(active_width, active_height, 0, pixel_format, mipi_rane, vsync, hsync, vbp, vfp, hbp, hfp);
+            CalculateVideoTiming(active_width, active_height, 0, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
             double d = (double)(VSSP + VSPP) * input_fps / 1000000.0;
             TMP_CALCULATED_TX_CLOCK_FREQ = d * 8;
             
@@ -103,7 +103,7 @@ namespace PLL_Editor.Model
             double PLLFreq = MIPIRate;
             if (PLLFreq != 0 && !double.IsNaN(PLLFreq) & !double.IsNaN(PLLFreq))
             {
-                CalculateVideoTiming(active_width, active_height, PLLFreq, pixel_format, mipi_rane, vsync, hsync, vbp, vfp, hbp, hfp);
+                CalculateVideoTiming(active_width, active_height, PLLFreq, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
             }
             else
             {
@@ -137,15 +137,15 @@ namespace PLL_Editor.Model
         /// pixel_format 1 uses 24 bits per pixel. Other formats use 8, and the result is truncated
         /// toward zero to a whole multiple of 1000.
         /// </summary>
-        public float GetMIPIRate(int totalPixel, int pixel_format, int mipi_rane, float fps)
+        public float GetMIPIRate(int totalPixel, int pixel_format, int lane_count, float fps)
         {
             if (pixel_format == 1)
             {
-                return (float)((totalPixel * fps * 24) / mipi_rane);
+                return (float)((totalPixel * fps * 24) / lane_count);
             }
             else
             {
-                return (int)(((totalPixel * fps * 8) / mipi_rane)/1000) * 1000;
+                return (int)(((totalPixel * fps * 8) / lane_count)/1000) * 1000;
             }
         }
 
@@ -154,7 +154,7 @@ namespace PLL_Editor.Model
         /// when VSPP, HSIP or DEIP come out 0 or negative. The registers are written even when
         /// false is returned.
         /// </summary>
-        public bool CalculateVideoTiming(int active_width, int active_height, double mipi_rate, int pixel_format, int mipi_rane, int vsync, int hsync, int vbp, int vfp, int hbp, int hfp)
+        public bool CalculateVideoTiming(int active_width, int active_height, double mipi_rate, int pixel_format, int lane_count, int vsync, int hsync, int vbp, int vfp, int hbp, int hfp)
         {
             double TGT_BPP_PACK_FACTOR, TGT_PIXEL_PER_CYCLE;
 
@@ -162,12 +162,12 @@ namespace PLL_Editor.Model
             // 1 on 4 lanes gives 1.5, with 0.5 extra cycles per active pixel.
             if (pixel_format == 1)
             {
-                TGT_BPP_PACK_FACTOR = 6.0 / mipi_rane;
+                TGT_BPP_PACK_FACTOR = 6.0 / lane_count;
                 TGT_PIXEL_PER_CYCLE = TGT_BPP_PACK_FACTOR - 1;
             }
             else
             {
-                TGT_BPP_PACK_FACTOR = 4.0 / mipi_rane;
+                TGT_BPP_PACK_FACTOR = 4.0 / lane_count;
                 TGT_PIXEL_PER_CYCLE = TGT_BPP_PACK_FACTOR - 1;
             }
             double TGT_MIPI_HOR_SYNC_WIDTH, TGT_MIPI_H_BACK_PORCH, TGT_MIPI_H_FRONT_PORCH;
@@ -300,7 +300,7 @@ namespace PLL_Editor.Model
                 }
             }
 
-            List<System.Tuple<int, int, int>> V_FRE_0 = new List<System.Tuple<int, int, int>>();
+            List<System.Tuple<int, int, int>> candidates = new List<System.Tuple<int, int, int>>();
             foreach (var m in arrM)
             {
                 for (int n = 1; n <= 256; n++)
@@ -313,44 +313,44 @@ namespace PLL_Editor.Model
                             && (1 <= vc && vc <= 256) && 5 <= (double)(25f * vc) / (double)n && (double)(25f * vc) / (double)n <= 333
                             && 600f <= 25f * (vc * l) / n && 25f * (vc * l) / n <= 1200f)
                         {
-                            V_FRE_0.Add(new Tuple<int, int, int>(m, n, l));
+                            candidates.Add(new Tuple<int, int, int>(m, n, l));
                         }
                     }
                 }
             }
 
-            List<System.Tuple<double, int, int, int, int>> _FREQ_0 = new List<System.Tuple<double, int, int, int, int>>();
-            foreach (var _FRE in V_FRE_0)
+            List<System.Tuple<double, int, int, int, int>> matches = new List<System.Tuple<double, int, int, int, int>>();
+            foreach (var candidate in candidates)
             {
-                int n = _FRE.Item2;
-                int l = _FRE.Item3;
-                int m = _FRE.Item1;
+                int n = candidate.Item2;
+                int l = candidate.Item3;
+                int m = candidate.Item1;
 
                 int vc = (int)((frequency * m) * ((double)n / (double)l) * 1.0 / 25.0);
                 double freq = CalcurateFrequency_spartan(vc, n, l, m);
                 // Absolute error between the target and what the divider set produces.
-                double rang = Math.Sqrt((frequency - freq) * (frequency - freq));
+                double error = Math.Sqrt((frequency - freq) * (frequency - freq));
 
-                if (rang == 0)
+                if (error == 0)
                 {
-                    _FREQ_0.Add(new Tuple<double, int, int, int, int>(rang, vc, n, l, m));
+                    matches.Add(new Tuple<double, int, int, int, int>(error, vc, n, l, m));
                     continue;
                 }
                 // Exact matches are always kept. Near matches stop being added once 30000 entries
                 // are in the list.
-                if ((0 < rang && rang <= 0.05) && _FREQ_0.Count < 30000)
+                if ((0 < error && error <= 0.05) && matches.Count < 30000)
                 {
-                    _FREQ_0.Add(new Tuple<double, int, int, int, int>(rang, vc, n, l, m));
+                    matches.Add(new Tuple<double, int, int, int, int>(error, vc, n, l, m));
                     continue;
                 }
             }
 
             // List.Sort is not stable, so after the second sort the order among equal errors is
             // not guaranteed to follow Item2.
-            _FREQ_0.Sort((n, n1) => n.Item2.CompareTo(n1.Item2));
-            _FREQ_0.Sort((n, n1) => n.Item1.CompareTo(n1.Item1));
+            matches.Sort((n, n1) => n.Item2.CompareTo(n1.Item2));
+            matches.Sort((n, n1) => n.Item1.CompareTo(n1.Item1));
 
-            foreach (var set in _FREQ_0)
+            foreach (var set in matches)
             {
                 if (IsCheckRightValue_VCLK(set.Item2, set.Item3, set.Item4, set.Item5, 1))
                 {
@@ -370,7 +370,7 @@ namespace PLL_Editor.Model
         public void GenerateVCLKMValues(double frequency)
         {
             List<int> arrM = new List<int>();
-            List<int> arrNonDivBy8_M = new List<int>();
+            List<int> arrMOver1024 = new List<int>();
             // The loop starts at 4800 / (int)frequency, so frequency must be at least 1. Below
             // that, the integer division throws.
             for (int m = 4800 / (int)frequency; frequency * m / 8.0 <= 1200; m++)
@@ -383,7 +383,7 @@ namespace PLL_Editor.Model
                 }
                 else if ((m % 8 == 0) && m != 0)
                 {
-                    arrNonDivBy8_M.Add(m);
+                    arrMOver1024.Add(m);
                 }
             }
 
@@ -391,10 +391,10 @@ namespace PLL_Editor.Model
             // split into D and E further down.
             if (arrM.Count == 0)
             {
-                arrM = arrNonDivBy8_M;
+                arrM = arrMOver1024;
             }
 
-            List<System.Tuple<int, int, int>> M_VCLKPC_XNX = new List<System.Tuple<int, int, int>>();
+            List<System.Tuple<int, int, int>> candidates = new List<System.Tuple<int, int, int>>();
             foreach (int m in arrM)
             {
                 for (int n = 8; n <= 1024; n++)
@@ -405,43 +405,43 @@ namespace PLL_Editor.Model
                         if (600 <= frequency * (m / 8.0) * n / l && frequency * m / 8.0 * n / l <= 1200
                             && (16 <= vc && vc <= 512) && 600 <= 20f * (vc * l) / (n * 8.0) && 20f * (vc * l) / (n * 8.0) <= 1200)
                         {
-                            M_VCLKPC_XNX.Add(new System.Tuple<int, int, int>(m, n, l));
+                            candidates.Add(new System.Tuple<int, int, int>(m, n, l));
                         }
                     }
                 }
             }
 
-            List<System.Tuple<double, int, int, int, int>> _FREQ_0 = new List<System.Tuple<double, int, int, int, int>>();
-            foreach (var _FRE in M_VCLKPC_XNX)
+            List<System.Tuple<double, int, int, int, int>> matches = new List<System.Tuple<double, int, int, int, int>>();
+            foreach (var candidate in candidates)
             {
-                int n = _FRE.Item2;
-                int l = _FRE.Item3;
-                int m = _FRE.Item1;
+                int n = candidate.Item2;
+                int l = candidate.Item3;
+                int m = candidate.Item1;
 
                 int vc = (int)(frequency * (m / 8.0) * ((double)n / (double)l) * 8.0 / 20.0);
                 double freq = CalcurateFrequency_artix(vc, n, l, m);
-                double rang = Math.Sqrt((frequency - freq) * (frequency - freq));
+                double error = Math.Sqrt((frequency - freq) * (frequency - freq));
 
-                if (rang == 0)
+                if (error == 0)
                 {
-                    _FREQ_0.Add(new Tuple<double, int, int, int, int>(rang, vc, n, l, m));
+                    matches.Add(new Tuple<double, int, int, int, int>(error, vc, n, l, m));
                     continue;
                 }
-                if ((0 < rang && rang <= 0.05) && _FREQ_0.Count < 30000)
+                if ((0 < error && error <= 0.05) && matches.Count < 30000)
                 {
-                    _FREQ_0.Add(new Tuple<double, int, int, int, int>(rang, vc, n, l, m));
+                    matches.Add(new Tuple<double, int, int, int, int>(error, vc, n, l, m));
                     continue;
                 }
             }
 
-            _FREQ_0.Sort((n, n1) => n.Item2.CompareTo(n1.Item2));
-            _FREQ_0.Sort((n, n1) => n.Item1.CompareTo(n1.Item1));
+            matches.Sort((n, n1) => n.Item2.CompareTo(n1.Item2));
+            matches.Sort((n, n1) => n.Item1.CompareTo(n1.Item1));
 
-            foreach (var set in _FREQ_0)
+            foreach (var set in matches)
             {
                 // The two counts are equal only after the fallback above. In that case m is split
                 // into D, a multiple of 8, and E = m / dd.
-                if (arrM.Count == arrNonDivBy8_M.Count)
+                if (arrM.Count == arrMOver1024.Count)
                 {
                     for (int dd = 8; dd <= set.Item5; dd += 8)
                     {
@@ -481,7 +481,7 @@ namespace PLL_Editor.Model
                 }
             }
 
-            List<System.Tuple<int, int, int>> M_VCLKPC_XNX = new List<System.Tuple<int, int, int>>();
+            List<System.Tuple<int, int, int>> candidates = new List<System.Tuple<int, int, int>>();
             foreach (var m in new_arrM)
             {
                 for (int n = 8; n <= 1024; n++)
@@ -492,39 +492,39 @@ namespace PLL_Editor.Model
                         if (600 <= new_freq * (m / 8.0) * n / l && new_freq * m / 8.0 * n / l <= 1200
                             && (16 <= vc && vc <= 512) && 600 <= 20f * (vc * l) / (n * 8.0) && 20f * (vc * l) / (n * 8.0) <= 1200)
                         {
-                            M_VCLKPC_XNX.Add(new System.Tuple<int, int, int>(m, n, l));
+                            candidates.Add(new System.Tuple<int, int, int>(m, n, l));
                         }
                     }
                 }
             }
 
-            List<System.Tuple<double, int, int, int, int>> _FREQ_0 = new List<System.Tuple<double, int, int, int, int>>();
-            foreach (var _FRE in M_VCLKPC_XNX)
+            List<System.Tuple<double, int, int, int, int>> matches = new List<System.Tuple<double, int, int, int, int>>();
+            foreach (var candidate in candidates)
             {
-                int n = _FRE.Item2;
-                int l = _FRE.Item3;
-                int m = _FRE.Item1;
+                int n = candidate.Item2;
+                int l = candidate.Item3;
+                int m = candidate.Item1;
 
                 int vc = (int)(new_freq * (m / 8.0) * ((double)n / (double)l) * 8.0 / 20.0);
                 double freq = CalcurateFrequency_artix(vc, n, l, m);
-                double rang = Math.Sqrt((new_freq - freq) * (new_freq - freq));
+                double error = Math.Sqrt((new_freq - freq) * (new_freq - freq));
 
-                if (rang == 0)
+                if (error == 0)
                 {
-                    _FREQ_0.Add(new Tuple<double, int, int, int, int>(rang, vc, n, l, m));
+                    matches.Add(new Tuple<double, int, int, int, int>(error, vc, n, l, m));
                     continue;
                 }
-                if ((0 < rang && rang <= 0.05) && _FREQ_0.Count < 30000)
+                if ((0 < error && error <= 0.05) && matches.Count < 30000)
                 {
-                    _FREQ_0.Add(new Tuple<double, int, int, int, int>(rang, vc, n, l, m));
+                    matches.Add(new Tuple<double, int, int, int, int>(error, vc, n, l, m));
                     continue;
                 }
             }
 
-            _FREQ_0.Sort((n, n1) => n.Item2.CompareTo(n1.Item2));
-            _FREQ_0.Sort((n, n1) => n.Item1.CompareTo(n1.Item1));
+            matches.Sort((n, n1) => n.Item2.CompareTo(n1.Item2));
+            matches.Sort((n, n1) => n.Item1.CompareTo(n1.Item1));
 
-            foreach (var set in _FREQ_0)
+            foreach (var set in matches)
             {
                 if (IsCheckRightValue_TXCLK(set.Item2, set.Item3, set.Item4, set.Item5, 1))
                 {

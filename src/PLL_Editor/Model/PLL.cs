@@ -5,7 +5,7 @@ namespace PLL_Editor.Model
     /// </summary>
     public class PLL
     {
-        public PLLValues pLLValues { get; set; }
+        public PLLValues PLLValues { get; set; }
         public double Frequency { get; set; }
 
         public DATATYPE DataType { get; set; }
@@ -15,7 +15,7 @@ namespace PLL_Editor.Model
         /// </summary>
         public PLL(double frequency,PLLValues pllValues,DATATYPE dataType)
         { 
-            this.pLLValues = pllValues;
+            this.PLLValues = pllValues;
             this.Frequency = frequency;
             this.DataType = dataType;
         }
