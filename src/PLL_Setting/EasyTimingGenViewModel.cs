@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -7,10 +6,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using PLL_Editor.Model;
 using PLL_Editor.Ini;
-using System.Windows.Media;
-using System.Reflection.Metadata;
-using System.Windows.Documents;
-using System.Threading;
 using System.Threading.Tasks;
 
 
@@ -258,8 +253,8 @@ namespace PLL_Setting
 			PorchWidth = videoView.HBackPorch + videoView.ValidWidth + videoView.HFrontPorch;
 			PorchHeight = videoView.VBackPorch + videoView.ValidHeight + videoView.VFrontPorch;
 			// Thickness order is left, top, right, bottom, so the margins are HBP, VBP, HFP, VFP.
-			PorchMargin = new Thickness((double)videoView.HBackPorch, (double)videoView.VBackPorch, (double)videoView.HFrontPorch, (double)videoView.VFrontPorch);
-			SyncMargin = new Thickness((double)videoView.HSync, (double)videoView.VSync, 0, 0);
+			PorchMargin = new Thickness(videoView.HBackPorch, videoView.VBackPorch, videoView.HFrontPorch, videoView.VFrontPorch);
+			SyncMargin = new Thickness(videoView.HSync, videoView.VSync, 0, 0);
 			SyncLeft = videoView.HSync;
 			SyncTop = videoView.VSync;
 			PorchRight = videoView.HFrontPorch;

@@ -47,7 +47,7 @@ namespace PLL_Setting
                 {
                     // The text is parsed as float and then widened to double, so the stored value
                     // starts from float precision.
-                    VCLKMItem item = new((double)float.Parse(args.ToString()));
+                    VCLKMItem item = new(float.Parse(args.ToString()));
                     VCLKMList.Insert(0, item);
                     MainWindow.iniFileHandler.AddItem(item);
                     // A difference means the item kept an approximation. The message shows the

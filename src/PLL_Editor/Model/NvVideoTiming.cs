@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using static System.Tuple;
 
 namespace PLL_Editor.Model
 {
@@ -49,8 +47,7 @@ namespace PLL_Editor.Model
             CalculateVideoTiming(active_width, active_height, 0, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
             // VSSP + VSPP is half the cycles per frame, so this gives MHz per frame rate. For
             // example, 1,000,000 cycles at 60 fps gives 60.0, and times 8 gives 480.
-            double d = (double)(VSSP + VSPP) * input_fps / 1000000.0;
-            TMP_CALCULATED_TX_CLOCK_FREQ = d * 8;
+            TMP_CALCULATED_TX_CLOCK_FREQ = (double)(VSSP + VSPP) * input_fps / 1000000.0 * 8;
             // Targets of 16 or below skip the PLL search and report NaN. The VCLKM search divides
             // 4800 by the integer part of the target, so the target must not fall below 1.
             if (TMP_CALCULATED_TX_CLOCK_FREQ > 16)
@@ -63,7 +60,7 @@ namespace PLL_Editor.Model
                 // all-zero result evaluates to 0 or NaN.
                 double PLLFreq = GenPLL.Frequency * 8;
 
-                if (PLLFreq != 0 && !double.IsNaN(PLLFreq) & !double.IsNaN(PLLFreq))
+                if (PLLFreq != 0 && !double.IsNaN(PLLFreq))
                 {
                     // Second pass with the clock the PLL can really reach. CLOCK_FREQ and
                     // TMP_CALCULATED_FPS then reflect hardware that can be built, not the
@@ -95,15 +92,13 @@ namespace PLL_Editor.Model
             LANE_COUNT = lane_count;
             TARGET_FPS = input_fps;
             CalculateVideoTiming(active_width, active_height, 0, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
-            double d = (double)(VSSP + VSPP) * input_fps / 1000000.0;
-            TMP_CALCULATED_TX_CLOCK_FREQ = d * 8;
+            TMP_CALCULATED_TX_CLOCK_FREQ = (double)(VSSP + VSPP) * input_fps / 1000000.0 * 8;
             
             // A rate of 0 or NaN leaves CLOCK_FREQ and TMP_CALCULATED_FPS as NaN rather than
             // computing a frame rate from it.
-            double PLLFreq = MIPIRate;
-            if (PLLFreq != 0 && !double.IsNaN(PLLFreq) & !double.IsNaN(PLLFreq))
+            if (MIPIRate != 0 && !double.IsNaN(MIPIRate))
             {
-                CalculateVideoTiming(active_width, active_height, PLLFreq, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
+                CalculateVideoTiming(active_width, active_height, MIPIRate, pixel_format, lane_count, vsync, hsync, vbp, vfp, hbp, hfp);
             }
             else
             {
@@ -141,7 +136,7 @@ namespace PLL_Editor.Model
         {
             if (pixel_format == 1)
             {
-                return (float)((totalPixel * fps * 24) / lane_count);
+                return (totalPixel * fps * 24) / lane_count;
             }
             else
             {
@@ -176,7 +171,7 @@ namespace PLL_Editor.Model
             TGT_MIPI_H_BACK_PORCH = (hbp * TGT_BPP_PACK_FACTOR);
             // The extra cycles the active line needs beyond one per pixel are folded into the
             // front porch. With 1920 pixels at 0.5 per pixel, that adds 960.
-            TGT_MIPI_H_FRONT_PORCH = ((hfp * TGT_BPP_PACK_FACTOR) + (((double)active_width) * TGT_PIXEL_PER_CYCLE));
+            TGT_MIPI_H_FRONT_PORCH = ((hfp * TGT_BPP_PACK_FACTOR) + (active_width * TGT_PIXEL_PER_CYCLE));
 
             // Example on 4 lanes with pixel_format 1: hsync 10, hbp 20, hfp 30 and width 1920 give
             // 15 + 30 + 1920 + 1005 = 2970 cycles per line.
@@ -198,7 +193,7 @@ namespace PLL_Editor.Model
 
             HSSP = (int)TGT_MIPI_HOR_SYNC_WIDTH / 2;
             // With the example above, (30 + 1920 + 1005) / 2 = 1477.
-            HSPP = (int)((TGT_MIPI_H_BACK_PORCH + ((double)active_width) + TGT_MIPI_H_FRONT_PORCH) / 2);
+            HSPP = (int)((TGT_MIPI_H_BACK_PORCH + active_width + TGT_MIPI_H_FRONT_PORCH) / 2);
             HSIP = HSSP;
             // HSPR and DEPR are in lines, not cycles, so they are not halved.
             HSPR = tgt_height;
@@ -292,7 +287,7 @@ namespace PLL_Editor.Model
         {
             List<int> arrM = new List<int>();
             // m is capped at 256, but the loop still runs until frequency * m passes 1200.
-            for (int m = 1; ((double)(frequency * m)) <= 1200; m++)
+            for (int m = 1; frequency * m <= 1200; m++)
             {
                 if (m <= 256)
                 {
