@@ -90,15 +90,14 @@ namespace PLL_Setting
         }
 
         /// <summary>
-        /// Accepts 200 to 1200 with at most three decimals: 250.5 becomes 250500 and passes, while
-        /// 250.1234 fails because 250123 differs from 250123.4. These literals decide acceptance,
-        /// not MaxInputValue or MinInputValue.
+        /// Accepts MinInputValue to MaxInputValue (200 to 1200) with at most three decimals: 250.5
+        /// becomes 250500 and passes, while 250.1234 fails because 250123 differs from 250123.4.
         /// </summary>
         private bool IsCorrectNumeric(string item)
         {
             if (decimal.TryParse(item, NumberStyles.Float | NumberStyles.AllowThousands, null, out decimal result) == true)
             {
-                if (result >= 200 && result <= 1200 && (int)(result * 1000) == (result*1000))
+                if (result >= MinInputValue && result <= MaxInputValue && (int)(result * 1000) == (result*1000))
                 {
                     return true;
                 }

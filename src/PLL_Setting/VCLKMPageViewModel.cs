@@ -93,15 +93,14 @@ namespace PLL_Setting
         }
 
         /// <summary>
-        /// Accepts 1 to 1200 with at most three decimals: 2.5 becomes 2500 and passes, while 2.3456
-        /// fails because 2345 differs from 2345.6. These literals decide acceptance, not
-        /// MaxInputValue or MinInputValue.
+        /// Accepts MinInputValue to MaxInputValue (1 to 1200) with at most three decimals: 2.5
+        /// becomes 2500 and passes, while 2.3456 fails because 2345 differs from 2345.6.
         /// </summary>
         private bool IsCorrectNumeric(string item)
         {
             if (decimal.TryParse(item, NumberStyles.Float | NumberStyles.AllowThousands, null, out decimal result) == true)
             {
-                if (result >= 1 && result <= 1200 && (int)(result * 1000) == (result * 1000))
+                if (result >= MinInputValue && result <= MaxInputValue && (int)(result * 1000) == (result * 1000))
                 {
                     return true;
                 }

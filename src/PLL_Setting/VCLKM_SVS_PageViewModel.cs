@@ -90,15 +90,14 @@ namespace PLL_Setting
         }
 
         /// <summary>
-        /// Accepts 8 to 9600 with at most three decimals: 12.5 becomes 12500 and passes, while
-        /// 12.3456 fails because 12345 differs from 12345.6. These bounds are literals, so
-        /// MaxInputValue and MinInputValue do not change this check.
+        /// Accepts MinInputValue to MaxInputValue (8 to 9600) with at most three decimals: 12.5
+        /// becomes 12500 and passes, while 12.3456 fails because 12345 differs from 12345.6.
         /// </summary>
         private bool IsCorrectNumeric(string item)
         {
             if (decimal.TryParse(item, NumberStyles.Float | NumberStyles.AllowThousands, null, out decimal result) == true)
             {
-                if (result >= 8 && result <= 9600 && (int)(result * 1000) == (result * 1000))
+                if (result >= MinInputValue && result <= MaxInputValue && (int)(result * 1000) == (result * 1000))
                 {
                     return true;
                 }
