@@ -462,29 +462,29 @@ namespace PLL_Editor.Model
         /// </summary>
         public void GenerateTXCLKValues(double frequency)
         {
-            double new_freq = frequency / 2;
+            double half_freq = frequency / 2;
 
-            List<int> new_arrM = new List<int>();
-            // The start value is 1 / (int)new_freq, which is 0 for any new_freq of 2 or more. It
-            // throws when (int)new_freq is 0.
-            for (int m = 1 / (int)new_freq; new_freq * m / 8.0 <= 1200; m++)
+            List<int> arrM = new List<int>();
+            // The start value is 1 / (int)half_freq, which is 0 for any half_freq of 2 or more. It
+            // throws when (int)half_freq is 0.
+            for (int m = 1 / (int)half_freq; half_freq * m / 8.0 <= 1200; m++)
             {
                 // Only m of 16, 32, 48 or 64 are tried.
                 if (m != 0 && m <= 64 && m % 16 == 0)
                 {
-                    new_arrM.Add(m);
+                    arrM.Add(m);
                 }
             }
 
             List<System.Tuple<int, int, int>> candidates = new List<System.Tuple<int, int, int>>();
-            foreach (var m in new_arrM)
+            foreach (var m in arrM)
             {
                 for (int n = 8; n <= 1024; n++)
                 {
                     for (int l = 16; l <= 512; l++)
                     {
-                        int vc = (int)(new_freq * (m / 8.0) * ((double)n / (double)l) * 8.0 / 20.0);
-                        if (600 <= new_freq * (m / 8.0) * n / l && new_freq * m / 8.0 * n / l <= 1200
+                        int vc = (int)(half_freq * (m / 8.0) * ((double)n / (double)l) * 8.0 / 20.0);
+                        if (600 <= half_freq * (m / 8.0) * n / l && half_freq * m / 8.0 * n / l <= 1200
                             && (16 <= vc && vc <= 512) && 600 <= 20f * (vc * l) / (n * 8.0) && 20f * (vc * l) / (n * 8.0) <= 1200)
                         {
                             candidates.Add(new System.Tuple<int, int, int>(m, n, l));
@@ -500,9 +500,9 @@ namespace PLL_Editor.Model
                 int l = candidate.Item3;
                 int m = candidate.Item1;
 
-                int vc = (int)(new_freq * (m / 8.0) * ((double)n / (double)l) * 8.0 / 20.0);
+                int vc = (int)(half_freq * (m / 8.0) * ((double)n / (double)l) * 8.0 / 20.0);
                 double freq = CalcurateFrequency_artix(vc, n, l, m);
-                double error = Math.Sqrt((new_freq - freq) * (new_freq - freq));
+                double error = Math.Sqrt((half_freq - freq) * (half_freq - freq));
 
                 if (error == 0)
                 {
