@@ -1,8 +1,8 @@
 namespace PLL_Editor.Model
 {
     /// <summary>
-    /// Holds the INI key names for each display timing setting, not the values themselves. Every
-    /// property is a settable string with no default, so each stays null until assigned.
+    /// Holds the text of each display timing key in the [SVO] section, named INIKEY_ plus the key.
+    /// Every property is a settable string with no default, so each stays null until assigned.
     /// </summary>
     public class SVOIni
     {
